@@ -72,13 +72,11 @@ public class ObjectHit : MonoBehaviour
     {
         if(state == "crash")
         {
-            audioSource.PlayOneShot(crashClip);
             crashParticle.Play();
             return;
         }
         if(state == "finish")
         {
-            audioSource.PlayOneShot(finishClip);
             finishParticle.Play();
             return;
         }

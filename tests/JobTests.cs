@@ -66,6 +66,7 @@ public class JobTests
         Frames(1);
         Hit("Finish");
         Assert.True(Playing("finishParticle"));
+        Assert.Equal(1, Rocket.GetComponent<AudioSource>().oneShots);
         Assert.False(MovementEnabled);
 
         Hit("Untagged");
@@ -94,6 +95,7 @@ public class JobTests
         Hit("Untagged");
         Assert.True(Playing("crashParticle"));
         Assert.False(MovementEnabled);
+        Assert.Equal(1, rocket.GetComponent<AudioSource>().oneShots);
         Frames(3);
         Assert.Same(rocket, Rocket);
         Frames(1);

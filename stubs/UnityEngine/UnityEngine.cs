@@ -128,11 +128,14 @@ public class AudioClip { }
 
 public class AudioSource : Component
 {
-    public bool isPlaying { get; private set; }
+    // One-shots sound over each other until Stop; none ends by itself here.
+    public int oneShots { get; private set; }
 
-    public void PlayOneShot(AudioClip clip) => isPlaying = true;
+    public bool isPlaying => oneShots > 0;
 
-    public void Stop() => isPlaying = false;
+    public void PlayOneShot(AudioClip clip) => oneShots++;
+
+    public void Stop() => oneShots = 0;
 }
 
 public class ParticleSystem : Component
