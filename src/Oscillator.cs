@@ -27,9 +27,9 @@ public class Oscillator : MonoBehaviour
 
     private void OscillateObject()
     {
-        float cylces = Time.time / period;
+        float cycles = Time.time / period;
         const float tau = Mathf.PI * 2;
-        float rawSineWave = Mathf.Sin(cylces * tau);
+        float rawSineWave = Mathf.Sin(cycles * tau);
         // Maps the sine range -1..1 to 0..1; with a period of 2 the object reaches the far end at
         // 0.5 s.
         movementFactor = (rawSineWave + 1f) / 2;
