@@ -29,7 +29,7 @@ public struct Vector3
 
 public static class Mathf
 {
-    public const float PI = (float)Math.PI;
+    public const float PI = MathF.PI;
     public const float Epsilon = float.Epsilon;
 
     public static float Sin(float f) => MathF.Sin(f);
